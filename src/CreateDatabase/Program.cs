@@ -6,8 +6,8 @@ namespace CreateDatabase {
     class Program {
         static void Main(string[] args) {
             // Init trace listener
-            TextWriterTraceListener twla = new TextWriterTraceListener(Console.Out);
-            Trace.Listeners.Add(twla);
+            TextWriterTraceListener listener = new TextWriterTraceListener(Console.Out);
+            Trace.Listeners.Add(listener);
 
             // Variables for command-line arguments
             string directory = null;
