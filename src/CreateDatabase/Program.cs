@@ -40,11 +40,11 @@ namespace CreateDatabase {
             // Parse directory of SGF files
             Console.WriteLine("Adding files...");
             if (pm.AddDirectoryRecursive(directory)) {
-                Console.WriteLine("Done. Time elapsed: {0} seconds.", (int)((DateTime.Now.Ticks - start.Ticks) / 10000000.0f));
+                Console.WriteLine("Done. Time elapsed: {0} seconds.", (DateTime.Now.Ticks - start.Ticks) / TimeSpan.TicksPerSecond);
 
                 Console.WriteLine("Saving database...");
                 pm.Save();
-                Console.WriteLine("Done. Time elapsed: {0} seconds.", (int)((DateTime.Now.Ticks - start.Ticks) / 10000000.0f));
+                Console.WriteLine("Done. Time elapsed: {0} seconds.", (DateTime.Now.Ticks - start.Ticks) / TimeSpan.TicksPerSecond);
             }
         }
     }
